@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class HundredTapBlur : MonoBehaviour {
+	void Start () {
+		if (!HundredTap.active) {
+			GetComponent<MotionBlur>().enabled = false;
+		}
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class CheckAll : MonoBehaviour
+{
+	void Check(bool active)
+	{
+		BroadcastMessage("Set", active, SendMessageOptions.DontRequireReceiver);
+	}
+}
