@@ -10,8 +10,8 @@ public class GiveUp : MonoBehaviour {
 			case 3:
 			case 10:
 			case 12:
-				if (PlayerPrefs.GetInt("http://www.bubblefishes.bradavik.com.tw/StaticHtml/bfish_shop/out_fish-" + fail + ".html", 0) == 0) {
-                    PlayerPrefs.SetInt("http://www.bubblefishes.bradavik.com.tw/StaticHtml/bfish_shop/out_fish-" + fail + ".html", 1);
+				if (PlayerPrefs.GetInt("http://www.score-server.example/StaticHtml/bfish_shop/out_fish-" + fail + ".html", 0) == 0) {
+                    PlayerPrefs.SetInt("http://www.score-server.example/StaticHtml/bfish_shop/out_fish-" + fail + ".html", 1);
 					AchievementUI.instance.GetAchievement("out_fish-" + fail);
 				}
 				break;

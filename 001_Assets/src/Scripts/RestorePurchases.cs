@@ -21,6 +21,9 @@ public class RestorePurchases : MonoBehaviour
 	void Start ()
 	{
 	}
+
+	void OnEnable () { FacebookManager.sessionOpenedEvent += SessionOpenedEvent; }
+	void OnDisable () { FacebookManager.sessionOpenedEvent -= SessionOpenedEvent; }
 	
 	void SessionOpenedEvent ()
 	{

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class WormHole : MonoBehaviour
+{
+	public int wormHoleNumber = 1;
+}

@@ -1,0 +1,37 @@
+using UnityEngine;
+
+public class StageSelect : MonoBehaviour
+{
+	public static int stage;
+	public GameObject lockWindow;
+
+	void Start ()
+	{
+		CheckLockStage();
+	}
+
+	void UnlockStage ()
+	{
+		PlayerPrefs.SetInt("Stage " + (stage + 2) + " Unlock", 1);
+
+		string key = "http://www.score-server.example/StaticHtml/bfish_shop/unlock_" + (stage + 2) + "-1.html";
+		if (PlayerPrefs.GetInt(key, 0) == 0) {
+			PlayerPrefs.SetInt(key, 1);
+			if (AchievementUI.instance != null) {
+				AchievementUI.instance.GetAchievement("unlock_" + (stage + 2) + "-1");
+			}
+		}
+
+		CheckLockStage();
+	}
+
+	void CheckLockStage ()
+	{
+		if (stage < 4 && PlayerPrefs.GetInt("Stage " + (stage + 2) + " Unlock", 0) == 0) {
+			lockWindow.SetActive(true);
+			lockWindow.BroadcastMessage("SetStage", SendMessageOptions.DontRequireReceiver);
+		} else {
+			lockWindow.SetActive(false);
+		}
+	}
+}
