@@ -72,6 +72,13 @@ public static class Scenes
 		return items;
 	}
 
+	static void Achievements(Transform parent)
+	{
+		AchievementUI achievement = Make("AchievementUI", parent, typeof(AchievementUI)).GetComponent<AchievementUI>();
+		achievement.text = Text("Achievement Text", achievement.transform);
+		achievement.popup = Make("Achievement Popup", achievement.transform);
+	}
+
 	static BoxCollider Box(GameObject go, float x, float y)
 	{
 		BoxCollider box = go.AddComponent<BoxCollider>();
@@ -115,6 +122,7 @@ public static class Scenes
 		select.button = Make("Button", select.transform, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>();
 		select.stars = Group("Star", select.transform, 3);
 		select.playerPhoto = Make("Photo", select.transform, typeof(MeshRenderer)).GetComponent<MeshRenderer>();
+		Achievements(t);
 		root.SetActive(true);
 	}
 
@@ -206,6 +214,7 @@ public static class Scenes
 		finish.background.SetActive(false);
 		finish.wordCongratulation.SetActive(false);
 		finish.wordFail.SetActive(false);
+		Achievements(t);
 		root.SetActive(true);
 		fishBubble.GetComponent<Bubble>().fishType = BubbleFishDefinition.eFishType.Moray;
 	}

@@ -85,9 +85,7 @@ public class Star : MonoBehaviour
 		string key = "http://www.score-server.example/StaticHtml/bfish_shop/" + achievement + ".html";
 		if (PlayerPrefs.GetInt(key, 0) == 0) {
 			PlayerPrefs.SetInt(key, 1);
-			if (AchievementUI.instance != null) {
-				AchievementUI.instance.GetAchievement(achievement);
-			}
+			AchievementUI.instance.GetAchievement(achievement);
 		}
 	}
 }

@@ -17,9 +17,7 @@ public class StageSelect : MonoBehaviour
 		string key = "http://www.score-server.example/StaticHtml/bfish_shop/unlock_" + (stage + 2) + "-1.html";
 		if (PlayerPrefs.GetInt(key, 0) == 0) {
 			PlayerPrefs.SetInt(key, 1);
-			if (AchievementUI.instance != null) {
-				AchievementUI.instance.GetAchievement("unlock_" + (stage + 2) + "-1");
-			}
+			AchievementUI.instance.GetAchievement("unlock_" + (stage + 2) + "-1");
 		}
 
 		CheckLockStage();
