@@ -21,7 +21,7 @@ namespace UnityEngine
 		public static int loadedLevel { get; private set; } = -1;
 		public static string loadedLevelName { get; private set; } = "";
 		public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-		public static bool isPlaying { get { return true; } }
+		public static bool isPlaying { get; internal set; } = true;
 
 		public static string persistentDataPath
 		{
@@ -115,6 +115,7 @@ namespace UnityEngine
 			pendingLoad = null;
 			loadedLevel = -1;
 			loadedLevelName = "";
+			isPlaying = true;
 			if (Directory.Exists(DataPath))
 			{
 				Directory.Delete(DataPath, true);

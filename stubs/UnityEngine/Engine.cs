@@ -32,6 +32,11 @@ namespace UnityEngine
 			Application.scenes[name] = new KeyValuePair<int, Action>(buildIndex, build);
 		}
 
+		public static void SetPlaying(bool playing)
+		{
+			Application.isPlaying = playing;
+		}
+
 		public static void SetRandomSeed(int seed)
 		{
 			Random.rng = new System.Random(seed);
@@ -131,7 +136,7 @@ namespace UnityEngine
 
 		static bool Runs(Behaviour b)
 		{
-			return b.on && !b.destroyed && b.gameObject.activeInHierarchy;
+			return b.on && !b.destroyed && b.gameObject.activeInHierarchy && (Application.isPlaying || b.GetType().IsDefined(typeof(ExecuteInEditMode), true));
 		}
 
 		internal static List<T> Live<T>() where T : Component

@@ -49,6 +49,7 @@ public class RestorePurchases : MonoBehaviour
 	// validate receipt of purchase
 	void ValidReceipt(string productIdentifier, bool valid)
 	{
+		verifyCount--;
 		if (valid) {
 			switch (productIdentifier) {
 			case "com.bradavik.bubblefishes.oxygenbottlemax":
@@ -98,7 +99,6 @@ public class RestorePurchases : MonoBehaviour
 				break;
 			}
 			
-			verifyCount--;
 			if (verifyCount <= 0) {
 				SendMessage("PlayAll", SendMessageOptions.DontRequireReceiver);
 			}
