@@ -100,8 +100,8 @@ public static class Scenes
 		oxygen.time = Text("Oxygen Time", oxygen.transform);
 		oxygen.buyContent = Text("Oxygen Buy Content", oxygen.transform);
 
-		FriendRankController rank = Make("Friend Rank", t, typeof(FriendRankController)).GetComponent<FriendRankController>();
-		rank.table = Make("Table", rank.transform, typeof(UITable)).GetComponent<UITable>();
+		FriendRankController rank = Make("Friend Rank", t, typeof(UITable), typeof(FriendRankController)).GetComponent<FriendRankController>();
+		rank.table = rank.GetComponent<UITable>();
 
 		LevelController level = Make("Level Info", t, typeof(LevelController)).GetComponent<LevelController>();
 		level.button = Make("Btn_Play", level.transform, typeof(tk2dUIItem)).GetComponent<tk2dUIItem>();

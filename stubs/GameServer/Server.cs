@@ -52,7 +52,7 @@ namespace GameServer
 				{
 					return;
 				}
-				_ = Task.Run(() => Serve(client));
+				new System.Threading.Thread(() => Serve(client)) { IsBackground = true }.Start();
 			}
 		}
 

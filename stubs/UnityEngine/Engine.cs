@@ -37,11 +37,6 @@ namespace UnityEngine
 			Application.isPlaying = playing;
 		}
 
-		public static void SetRandomSeed(int seed)
-		{
-			Random.rng = new System.Random(seed);
-		}
-
 		public static GameObject Prefab(GameObject go)
 		{
 			bool was = go.activeInHierarchy;

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.Random: a seeded generator, so that runs repeat (Engine.SetRandomSeed).
+// Stand-in for UnityEngine.Random: a seeded generator, seeded anew by Engine.Reset, so that runs repeat.
 namespace UnityEngine
 {
 	public static class Random

@@ -114,6 +114,7 @@ public class UnReadRequests : MonoBehaviour {
 
     IEnumerator DestroyFinishRequest(string requestIDs)
     {
+        requestList.RemoveAll(r => requestIDs.Contains(((Dictionary<string, object>)r.Value)["id"].ToString()));
         yield return null;
         requestTable.repositionNow = true;
         yield return null;
