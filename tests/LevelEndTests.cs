@@ -139,6 +139,31 @@ public class LevelEndTests
 		Assert.Equal(1, PlayerPrefs.GetInt(Ach + "fish_all.html"));
 	}
 
+	[Theory]
+	[InlineData(3, 5)]
+	[InlineData(2, 4)]
+	public void FifthStarNeedsFourAndEnoughLives(int lives, int stars)
+	{
+		Open();
+		Life.instance.life = lives;
+		Score.instance.AddScore(80);
+		Assert.Equal(4, Lit(ui.winStars));
+		BubbleController.instance.DestroyFishBubble();
+		Assert.Equal(stars, PlayerPrefs.GetInt("Level 1-1 Star"));
+		Assert.Equal(stars, Lit(ui.winStars));
+	}
+
+	[Fact]
+	public void QuitGameSavesNoStars()
+	{
+		Open();
+		Score.instance.AddScore(80);
+		Life.instance.QuitGame();
+		Assert.Equal(S.Quit, GameManager.gameState);
+		Assert.Equal(0, PlayerPrefs.GetInt("Level 1-1 Star"));
+		Assert.Equal(0, PlayerPrefs.GetInt("Level 1-1 Score"));
+	}
+
 	[Fact]
 	public void SinkingBubbleEndsTheGame()
 	{

@@ -22,8 +22,15 @@ public class RestorePurchases : MonoBehaviour
 	{
 	}
 
-	void OnEnable () { FacebookManager.sessionOpenedEvent += SessionOpenedEvent; }
-	void OnDisable () { FacebookManager.sessionOpenedEvent -= SessionOpenedEvent; }
+	void OnEnable ()
+	{
+		FacebookManager.sessionOpenedEvent += SessionOpenedEvent;
+	}
+
+	void OnDisable ()
+	{
+		FacebookManager.sessionOpenedEvent -= SessionOpenedEvent;
+	}
 	
 	void SessionOpenedEvent ()
 	{
