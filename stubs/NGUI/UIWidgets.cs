@@ -28,12 +28,6 @@ public class UICheckbox : MonoBehaviour
 	public string functionName = "OnActivate";
 	bool mChecked = true;
 
-	public bool isChecked
-	{
-		get { return mChecked; }
-		set { Set(value); }
-	}
-
 	public void Set(bool state)
 	{
 		if (state == mChecked)

@@ -111,11 +111,6 @@ public static class FacebookManager
 		raise(loginFailedEvent, error);
 	}
 
-	public static void reauthorizationFailed(string error)
-	{
-		raise(reauthorizationFailedEvent, error);
-	}
-
 	public static void dialogFailed(string error)
 	{
 		raise(dialogFailedEvent, error);

@@ -108,12 +108,6 @@ public static class GoogleIABManager
 		if (purchaseCompleteAwaitingVerificationEvent != null)
 			purchaseCompleteAwaitingVerificationEvent(purchaseData, signature);
 	}
-
-	public static void queryInventoryFailed(string error)
-	{
-		if (queryInventoryFailedEvent != null)
-			queryInventoryFailedEvent(error);
-	}
 }
 
 public class GooglePurchase

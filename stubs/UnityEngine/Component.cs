@@ -59,11 +59,6 @@ namespace UnityEngine
 			gameObject.SendMessage(methodName, value, options);
 		}
 
-		public void BroadcastMessage(string methodName)
-		{
-			gameObject.BroadcastMessage(methodName);
-		}
-
 		public void BroadcastMessage(string methodName, object parameter)
 		{
 			gameObject.BroadcastMessage(methodName, parameter);

@@ -15,11 +15,6 @@ namespace UnityEngine
 			Input.held[button] = true;
 		}
 
-		public static void MouseMove(Vector3 position)
-		{
-			Input.mouse = position;
-		}
-
 		public static void MouseUp(int button, Vector3 position)
 		{
 			Input.mouse = position;

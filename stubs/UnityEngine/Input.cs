@@ -21,12 +21,10 @@ namespace UnityEngine
 	{
 		internal int finger;
 		internal Vector2 pos;
-		internal Vector2 delta;
 		internal TouchPhase ph;
 
 		public int fingerId { get { return finger; } }
 		public Vector2 position { get { return pos; } }
-		public Vector2 deltaPosition { get { return delta; } }
 		public TouchPhase phase { get { return ph; } }
 	}
 
@@ -72,7 +70,6 @@ namespace UnityEngine
 			{
 				Touch t = touchList[i];
 				t.ph = TouchPhase.Stationary;
-				t.delta = Vector2.zero;
 				touchList[i] = t;
 			}
 		}
@@ -90,7 +87,6 @@ namespace UnityEngine
 			}
 			else
 			{
-				t.delta = position - touchList[i].pos;
 				touchList[i] = t;
 			}
 		}

@@ -126,7 +126,7 @@ namespace UnityEngine
 				foreach (FieldInfo f in t.GetFields(flags))
 				{
 					bool serialized = standIn || f.IsPublic || f.IsDefined(typeof(SerializeField), false);
-					if (serialized && !f.IsInitOnly && !f.IsNotSerialized && !typeof(Delegate).IsAssignableFrom(f.FieldType))
+					if (serialized && !f.IsInitOnly && !f.IsDefined(typeof(NonSerializedAttribute), false) && !typeof(Delegate).IsAssignableFrom(f.FieldType))
 					{
 						f.SetValue(to, Remap(f.GetValue(from), map));
 					}

@@ -15,7 +15,6 @@ namespace UnityEngine
 	public struct RaycastHit
 	{
 		public Collider collider;
-		public Vector3 point;
 		public float distance;
 	}
 
@@ -23,7 +22,6 @@ namespace UnityEngine
 	{
 		public Vector3 point;
 		public Vector3 normal;
-		public Collider thisCollider;
 		public Collider otherCollider;
 	}
 
@@ -193,7 +191,6 @@ namespace UnityEngine
 				{
 					hit.collider = c;
 					hit.distance = enter;
-					hit.point = origin + d * enter;
 				}
 			}
 			return hit.collider != null;
@@ -295,7 +292,6 @@ namespace UnityEngine
 				ContactPoint p = new ContactPoint();
 				p.point = point;
 				p.normal = normal;
-				p.thisCollider = self;
 				p.otherCollider = other;
 				Collision c = new Collision();
 				c.collider = other;
