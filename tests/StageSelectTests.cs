@@ -109,6 +109,27 @@ public class StageSelectTests
 	}
 
 	[Fact]
+	public void ALevelOpensOnThePreviousLevelsStar()
+	{
+		Host.Reset();
+		PlayerPrefs.SetInt("Level 1-15 Star", 1);
+		Application.LoadLevel("Stage 1");
+		GameObject root = G("Test", null);
+		LevelSelect[] levels = new[] { "Level 2-1", "Level 1-3" }.Select(n =>
+		{
+			LevelSelect l = C<LevelSelect>(n, root);
+			l.levelName = n;
+			l.button = C<tk2dUIItem>("B", l.gameObject);
+			l.stars = new GameObject[0];
+			return l;
+		}).ToArray();
+		root.SetActive(true);
+		Engine.Step(130);
+		Assert.True(levels[0].button.gameObject.activeSelf);
+		Assert.False(levels[1].button.gameObject.activeSelf);
+	}
+
+	[Fact]
 	public void PlaySpendsOxygenAndLoadsTheLevelOrShowsOutOfOxygen()
 	{
 		Stage("");
