@@ -132,7 +132,7 @@ public class FacebookTests
 	public void SyncAllMergesBothWays()
 	{
 		const string Key = "http://www.score-server.example/StaticHtml/bfish_shop/combo_5.html";
-		Stage("Level 1-1 Score", 500, "Level 1-1 Star", 2, "Level 1-2 Score", 10, "Level 1-3 Score", 50, "Level 1-3 Star", 1);
+		Stage("Level 1-1 Score", 500, "Level 1-1 Star", 2, "Level 1-2 Score", 10, "Level 1-3 Score", 50, "Level 1-3 Star", 1, "Level 5-2 Score", 640);
 		Host.Serve("game_readBFishScore", "{\"body\":[{\"LEVEL\":\"1-1\",\"SCORE\":\"100\",\"STARS\":\"1\"},{\"LEVEL\":\"1-2\",\"SCORE\":\"900\",\"STARS\":\"3\"}]}",
 			"game_readBFishItemRecord", "{\"body\":[{\"ITEM_NO\":\"22001\",\"COUNT\":2},{\"ITEM_NO\":\"22002\",\"COUNT\":\"1\"},{\"ITEM_NO\":\"22003\",\"COUNT\":3},{\"ITEM_NO\":\"31001\"},{\"ITEM_NO\":\"31003\"}]}",
 			"game_readBFishAchieveLog", "{\"body\":[{\"KEY_URL\":\"" + Key + "\"}]}",
@@ -147,7 +147,7 @@ public class FacebookTests
 		Assert.True(fb.likeButton.activeSelf && o2.time.text == "MAX");
 
 		Synchronize.SyncAll();
-		Assert.True(Has("fb_uid=" + Me + " level=1-1 stars=2 score=500", "level=1-3 stars=1 score=50", "item_no=31001", "item_no=31003", "createBFishAchieveLog fb_uid=" + Me + " key_url=" + Key));
+		Assert.True(Has("fb_uid=" + Me + " level=1-1 stars=2 score=500", "level=1-3 stars=1 score=50", "level=5-2 stars=0 score=640", "item_no=31001", "item_no=31003", "createBFishAchieveLog fb_uid=" + Me + " key_url=" + Key));
 		Assert.True(Host.Until(() => PlayerPrefs.GetInt("FBLike", 0) == 1));
 		Assert.DoesNotContain("level=1-2", Log());
 		Assert.Equal(new[] { 900, 3, 2, 1, 3 }, new[] { "Level 1-2 Score", "Level 1-2 Star", Me + "Pearl", Me + "Chest", Me + "Ring" }.Select(k => PlayerPrefs.GetInt(k, 0)));

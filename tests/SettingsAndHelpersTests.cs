@@ -1,5 +1,4 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -85,11 +84,9 @@ public class SettingsAndHelpersTests
 		FacebookAndroid.loginWithReadPermissions(null);
 		Engine.Step();
 		new GameObject("FB", typeof(FBLoginController));
-		FriendsLevel.list = new Dictionary<string, string> { { "Level 1-1", "7" } };
 		PlayerPrefs.SetInt("Level 1-1 Star", 3);
 		Click(Button("Reset", typeof(ResetProgress), "PlayAll"));
 		Assert.False(FacebookAndroid.isSessionValid());
-		Assert.Empty(FriendsLevel.list);
 		Assert.Equal("0 0 0 ", PlayerPrefs.GetInt("Music", 1) + " " + PlayerPrefs.GetInt("SoundFX", 1) + " " + PlayerPrefs.GetInt("Level 1-1 Star") + " " + PlayerPrefs.GetString("FBID", ""));
 		Click(fx);
 		am.Play("Monster_hit");

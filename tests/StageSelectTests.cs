@@ -338,9 +338,14 @@ public class StageSelectTests
 		BUnlockStage bUnlock = C<BUnlockStage>("BUnlock", root);
 		bUnlock.stageSelect = stage.gameObject;
 		bUnlock.txb_Info = T(root);
+		tk2dUIItem next = C<tk2dUIItem>("Next", root), previous = C<tk2dUIItem>("Previous", root);
+		next.sendMessageTarget = previous.sendMessageTarget = stage.gameObject;
+		next.SendMessageOnClickMethodName = "NextStage";
+		previous.SendMessageOnClickMethodName = "PreviousStage";
 		root.SetActive(true);
 		Engine.Step();
-		Assert.True(stage.lockWindow.activeSelf);
+		Host.Click(previous);
+		Assert.True(StageSelect.stage == 0 && stage.lockWindow.activeSelf);
 		Assert.Equal("^C000000FF3^C000000FF/2 ^CFF0000FF0^C000000FF/1 ^C000000FF0^C000000FF/0", string.Join(" ", items.Select(x => x.label.text)));
 		Assert.Equal(new[] { true, false, true }, items.Select(x => x.check.activeSelf));
 		Assert.Equal(new[] { false, true, false }, items.Select(x => x.askFriendButton.activeSelf && x.iconButton.enabled));
@@ -352,8 +357,7 @@ public class StageSelectTests
 		Assert.Equal(1, PlayerPrefs.GetInt("Stage 2 Unlock", 0));
 		Assert.Equal("unlock_2-1", achievement.text.text);
 		Assert.Contains("unlock_2-1.html", Host.Sent("createBFishAchieveLog"));
-		StageSelect.stage = 1;
-		stage.SendMessage("CheckLockStage");
+		Host.Click(next);
 		Assert.True(stage.lockWindow.activeSelf && lockItems.unlockWithItemButton.activeSelf);
 		Assert.Equal("^C000000FF1^C000000FF/0", items[0].label.text);
 		bUnlock.SendMessage("B_BuyProduct");

@@ -23,6 +23,22 @@ public class StageSelect : MonoBehaviour
 		CheckLockStage();
 	}
 
+	void NextStage ()
+	{
+		if (stage < 4) {
+			stage++;
+		}
+		CheckLockStage();
+	}
+
+	void PreviousStage ()
+	{
+		if (stage > 0) {
+			stage--;
+		}
+		CheckLockStage();
+	}
+
 	void CheckLockStage ()
 	{
 		if (stage < 4 && PlayerPrefs.GetInt("Stage " + (stage + 2) + " Unlock", 0) == 0) {

@@ -63,7 +63,7 @@ public class Synchronize : MonoBehaviour
                     if (level.Split(' ')[1].Equals("0"))
                     {
                         string strLevel = string.Empty;
-                        for (int i = 1; i < 5; i++)
+                        for (int i = 1; i < 6; i++)
                         {
                             for (int j = 1; j < 16; j++)
                             {

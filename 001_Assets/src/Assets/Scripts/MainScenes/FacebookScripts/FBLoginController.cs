@@ -97,7 +97,8 @@ public class FBLoginController : MonoBehaviour
 		PlayerPrefs.SetString("FBID", string.Empty);
 		FBController.fbID = string.Empty;
 
-		FriendsLevel.list.Clear();
+		if(FriendsLevel.list != null)
+			FriendsLevel.list.Clear();
 		System.IO.File.Delete(Application.persistentDataPath + "/friendsLevel.fl");
 	}
 
