@@ -79,6 +79,23 @@ public static class Scenes
 		achievement.popup = Make("Achievement Popup", achievement.transform);
 	}
 
+	static void Sounds()
+	{
+		GameObject sound = Make("AudioManager", null);
+		sound.SetActive(false);
+		AudioManager audio = sound.AddComponent<AudioManager>();
+		audio.music = audio.gameObject.AddComponent<AudioSource>();
+		audio.soundFX = audio.gameObject.AddComponent<AudioSource>();
+		string[] sounds = { "Tiny_bubble_hit", "Tiny_bubble_break", "Small_bubble_hit", "Small_bubble_break", "Midium_bubble_hit", "Midium_bubble_break", "Monster_hit", "Monster_die" };
+		audio.clips = new AudioClip[sounds.Length];
+		for (int i = 0; i < sounds.Length; i++)
+		{
+			audio.clips[i] = new AudioClip();
+			audio.clips[i].name = sounds[i];
+		}
+		sound.SetActive(true);
+	}
+
 	static BoxCollider Box(GameObject go, float x, float y)
 	{
 		BoxCollider box = go.AddComponent<BoxCollider>();
@@ -94,6 +111,8 @@ public static class Scenes
 		Make("IABInitial", null, typeof(IABInitial)).GetComponent<IABInitial>().key = "stand-in-public-key";
 		Make("ProductList", null, typeof(ProductList));
 		Make("FBPicture", t, typeof(FBPicture));
+		Make("FBController", null, typeof(FBController), typeof(UniqueObject));
+		Sounds();
 
 		OxygenController oxygen = Make("Oxygen", t, typeof(OxygenController)).GetComponent<OxygenController>();
 		oxygen.oxygen = Text("Oxygen Count", oxygen.transform);
@@ -134,7 +153,8 @@ public static class Scenes
 		root.SetActive(false);
 		Transform t = root.transform;
 
-		GameObject ball = Make("Ball", assets.transform, typeof(Ball), typeof(BallAnimation));
+		GameObject ball = Make("Ball", assets.transform, typeof(Ball), typeof(BallAnimation), typeof(MeshRenderer));
+		ball.tag = "Ball";
 		Box(ball, 1f, 1f);
 		Rigidbody body = ball.AddComponent<Rigidbody>();
 		body.isKinematic = true;
@@ -143,22 +163,15 @@ public static class Scenes
 
 		PrefabManager prefabs = Make("PrefabManager", t, typeof(PrefabManager)).GetComponent<PrefabManager>();
 		prefabs.bubblePrefab = Bubble("Bubble", assets.transform, BubbleFishDefinition.eBubbleType.Small, 0f, 0f);
+		Rigidbody floating = prefabs.bubblePrefab.AddComponent<Rigidbody>();
+		floating.isKinematic = true;
+		floating.useGravity = false;
+		prefabs.bubblePrefab.AddComponent<BubbleFloat>();
 		prefabs.morayPrefab = Fish("Moray", assets.transform, BubbleFishDefinition.eFishType.Moray);
 		prefabs.clownfishPrefab = Fish("Clownfish", assets.transform, BubbleFishDefinition.eFishType.Clownfish);
 
-		GameObject sound = Make("AudioManager", null);
-		sound.SetActive(false);
-		AudioManager audio = sound.AddComponent<AudioManager>();
-		audio.music = audio.gameObject.AddComponent<AudioSource>();
-		audio.soundFX = audio.gameObject.AddComponent<AudioSource>();
-		string[] sounds = { "Tiny_bubble_hit", "Tiny_bubble_break", "Small_bubble_hit", "Small_bubble_break", "Midium_bubble_hit", "Midium_bubble_break", "Monster_hit", "Monster_die" };
-		audio.clips = new AudioClip[sounds.Length];
-		for (int i = 0; i < sounds.Length; i++)
-		{
-			audio.clips[i] = new AudioClip();
-			audio.clips[i].name = sounds[i];
-		}
-		sound.SetActive(true);
+		Sounds();
+		Make("Gestures", t, typeof(SlidingGestures));
 
 		GameObject paddle = Make("Paddle", t, typeof(Controller));
 		paddle.tag = "Player";
@@ -246,7 +259,7 @@ public static class Scenes
 		GameObject fish = Make(name, parent, typeof(FishBuff));
 		fish.tag = "Fish";
 		fish.GetComponent<FishBuff>().type = type;
-		Sprites(Make("Sprite", fish.transform), "swim", "blink", "hit", "fall");
+		Sprites(Make("Sprite", fish.transform, typeof(MeshRenderer)), "swim", "blink", "hit", "fall");
 		return fish;
 	}
 }

@@ -259,7 +259,6 @@ public class LevelEndTests
 		Host.Click(Button(change.gameObject, "OnClick"));
 		Assert.Equal(0, PlayerPrefs.GetInt("GControl"));
 		Assert.Equal("^C00ffff7fG-sensor^Cab0d80ff/^Cab0d80ffTouch Scr", change.text.text);
-		Add<SlidingGestures>("Gestures");
 		Engine.Touch(0, TouchPhase.Began, new Vector2(100f, 100f));
 		Engine.Step();
 		Engine.Touch(0, TouchPhase.Moved, new Vector2(160f, 100f));

@@ -16,7 +16,6 @@ public class LevelPlayTests
 		Application.LoadLevel(Scenes.Level);
 		paddle = GameObject.FindGameObjectWithTag("Player");
 		ball = paddle.GetComponentInChildren<Ball>();
-		Life.instance.ballPrefab.gameObject.tag = ball.gameObject.tag = "Ball";
 	}
 
 	void Go()
@@ -64,7 +63,6 @@ public class LevelPlayTests
 	{
 		FishBuff fish = Spawn("Moray", x, y).GetComponent<FishBuff>();
 		fish.type = type;
-		fish.GetComponentInChildren<tk2dSprite>().gameObject.AddComponent<MeshRenderer>();
 		fish.SendMessage("Fall");
 		return fish;
 	}
@@ -274,10 +272,6 @@ public class LevelPlayTests
 	public void PipeSpawnsItsBubblesAndMonsterOnceStarted()
 	{
 		Open();
-		GameObject prefab = PrefabManager.instance.bubblePrefab;
-		prefab.AddComponent<Rigidbody>().isKinematic = true;
-		prefab.rigidbody.useGravity = false;
-		prefab.AddComponent<BubbleFloat>();
 		PrefabManager.instance.monsterPrefab = MonsterPrefab();
 		GameObject root = new GameObject("Pipes");
 		root.SetActive(false);
@@ -319,7 +313,7 @@ public class LevelPlayTests
 	{
 		Open();
 		Object.Destroy(GameObject.Find("Bubble 3"));
-		MeshRenderer shown = ball.gameObject.AddComponent<MeshRenderer>();
+		MeshRenderer shown = ball.GetComponent<MeshRenderer>();
 		WormHolePos holes = new GameObject("WormHolePos", typeof(WormHolePos)).GetComponent<WormHolePos>();
 		GameObject exit = Scenes.Make("OutHole2", holes.transform);
 		exit.transform.position = new Vector3(-8f, 5f, 0f);

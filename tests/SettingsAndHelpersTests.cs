@@ -60,8 +60,7 @@ public class SettingsAndHelpersTests
 	[Fact]
 	public void SettingsMenu()
 	{
-		Host.Load("Level 1-1");
-		Application.LoadLevel("Stage 1");
+		Host.Load("Stage 1");
 		AudioManager am = AudioManager.instance;
 		tk2dSprite music = Button("Music", typeof(MusicController), "ChangeMusic");
 		tk2dSprite fx = Button("SoundFX", typeof(SoundFXController), "ChangeSoundFX");

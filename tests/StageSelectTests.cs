@@ -21,7 +21,7 @@ public class StageSelectTests
 	static void Stage(string fb, params string[] data)
 	{
 		Host.Reset();
-		FBController.fbID = fb;
+		PlayerPrefs.SetString("FBID", fb);
 		Host.Serve(data.Select(s => s.Replace('\'', '"')).ToArray());
 		Application.LoadLevel("Stage 1");
 	}
