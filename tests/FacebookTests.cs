@@ -103,7 +103,8 @@ public class FacebookTests
 
 		Host.Click(login);
 		Assert.Equal(1, wait.n);
-		Assert.True(Has("connectFb fb_token=" + FacebookAndroid.getAccessToken(), "readBFishScore fb_uid=" + Me));
+		Assert.True(Has("CONNECT gameserver.example:443", "readBFishScore fb_uid=" + Me));
+		Assert.DoesNotContain("fb_token", Log());
 		Assert.Equal(Me + Me, FBController.fbID + PlayerPrefs.GetString("FBID", ""));
 		Assert.Equal(1, ok.n);
 		Assert.True(!fb.loginButtons.Any(b => b.activeSelf) && ask.askButton.activeSelf && !ask.connectObject.activeSelf);
@@ -133,7 +134,7 @@ public class FacebookTests
 	{
 		const string Key = "http://www.score-server.example/StaticHtml/bfish_shop/combo_5.html";
 		Stage("Level 1-1 Score", 500, "Level 1-1 Star", 2, "Level 1-2 Score", 10, "Level 1-3 Score", 50, "Level 1-3 Star", 1, "Level 5-2 Score", 640);
-		Host.Serve("game_readBFishScore", "{\"body\":[{\"LEVEL\":\"1-1\",\"SCORE\":\"100\",\"STARS\":\"1\"},{\"LEVEL\":\"1-2\",\"SCORE\":\"900\",\"STARS\":\"3\"}]}",
+		Host.Serve("game_readBFishScore", "{\"body\":[{\"LEVEL\":\"1-1\",\"SCORE\":\"100\",\"STARS\":\"1\"},{\"LEVEL\":\"1-2\",\"SCORE\":\"900\",\"STARS\":\"3\"},{\"LEVEL\":\"1-4\",\"SCORE\":\"40000\",\"STARS\":\"2\"}]}",
 			"game_readBFishItemRecord", "{\"body\":[{\"ITEM_NO\":\"22001\",\"COUNT\":2},{\"ITEM_NO\":\"22002\",\"COUNT\":\"1\"},{\"ITEM_NO\":\"22003\",\"COUNT\":3},{\"ITEM_NO\":\"31001\"},{\"ITEM_NO\":\"31003\"}]}",
 			"game_readBFishAchieveLog", "{\"body\":[{\"KEY_URL\":\"" + Key + "\"}]}",
 			"game_readBFishMemberInfo", "{\"body\":[{\"PAGE_LIKED\":\"1\"}]}");
@@ -150,7 +151,7 @@ public class FacebookTests
 		Assert.True(Has("fb_uid=" + Me + " level=1-1 stars=2 score=500", "level=1-3 stars=1 score=50", "level=5-2 stars=0 score=640", "item_no=31001", "item_no=31003", "createBFishAchieveLog fb_uid=" + Me + " key_url=" + Key));
 		Assert.True(Host.Until(() => PlayerPrefs.GetInt("FBLike", 0) == 1));
 		Assert.DoesNotContain("level=1-2", Log());
-		Assert.Equal(new[] { 900, 3, 2, 1, 3 }, new[] { "Level 1-2 Score", "Level 1-2 Star", Me + "Pearl", Me + "Chest", Me + "Ring" }.Select(k => PlayerPrefs.GetInt(k, 0)));
+		Assert.Equal(new[] { 900, 3, 40000, 2, 1, 3 }, new[] { "Level 1-2 Score", "Level 1-2 Star", "Level 1-4 Score", Me + "Pearl", Me + "Chest", Me + "Ring" }.Select(k => PlayerPrefs.GetInt(k, 0)));
 		Assert.False(fb.likeButton.activeSelf);
 		Assert.True(Host.Until(() => o2.time.text != "MAX"));
 
@@ -210,8 +211,9 @@ public class FacebookTests
 	public void LevelTargetScoreCallsTheServer()
 	{
 		Host.Reset();
+		FBController.fbID = "7";
 		Host.Serve("game_readBFishNearScore", "{\"body\":[{\"FB_UID\":\"2\",\"SCORE\":\"1500\"}]}",
-			"game_readBFishHiFiveScore", "{\"body\":[{\"FB_UID\":\"100000000000002\",\"SCORE\":\"900\",\"STARS\":\"3\",\"UID\":\"9\",\"POSITION\":\"2\",\"NAME\":\"Ann\",\"PICTURE\":\"p\"}]}",
+			"game_readBFishHiFiveScore", "{\"body\":[" + Rank("2", "900", "1", "Ann") + "," + Rank("7", "800", "2", "Me") + "]}",
 			"game_readBFishGiftList", "oops", "game_verifyIabAndroid", "{\"body\":5}");
 		LevelTargetScore lts = new GameObject("Target").AddComponent<LevelTargetScore>();
 		tk2dTextMesh[] t = new tk2dTextMesh[5];
@@ -223,14 +225,14 @@ public class FacebookTests
 		lts.ttmRootDBFRank = t[3];
 		lts.ttmRootDBFScore = t[4];
 		lts.StartCoroutine(lts.GetTargetScore("Level 1-1"));
-		lts.StartCoroutine(lts.GetTop5("Level 1-1"));
-		lts.StartCoroutine(lts.GetMessage(Me));
-		lts.StartCoroutine(lts.AcceptGift(Me, "2", "11001"));
+		lts.StartCoroutine(lts.GetTop5("Level 2-3"));
+		lts.StartCoroutine(lts.GetMessage("7"));
+		lts.StartCoroutine(lts.AcceptGift("7", "2", "22001"));
 		lts.StartCoroutine(lts.VerifyAndroidIAB("{}", "sig"));
-		Assert.True(Has("readBFishNearScore level=1-1 fb_uid=" + Me, "readBFishHiFiveScore", "listBFishGiftRequest receiver_fb_uid=" + Me,
-			"openBFishGift receiver_fb_uid=" + Me + " sender_fb_uid=100000000000002 gift_no=11001", "verifyIabAndroid public_key=YOUR_GOOGLE_PLAY_PUBLIC_KEY purchase_data={} signature=sig"));
-		Assert.True(Host.Until(() => t[4].text == "900"));
-		Assert.Equal(new[] { "Target:1500", "Target:1500", "Ann", "2", "900" }, t.Select(x => x.text));
+		Assert.True(Has("readBFishNearScore level=1-1 fb_uid=7", "readBFishHiFiveScore fb_uid=7 level=2-3", "listBFishGiftRequest receiver_fb_uid=7",
+			"openBFishGift receiver_fb_uid=7 sender_fb_uid=2 gift_no=22001", "verifyIabAndroid public_key=YOUR_GOOGLE_PLAY_PUBLIC_KEY purchase_data={} signature=sig"));
+		Assert.True(Host.Until(() => t[4].text == "800"));
+		Assert.Equal(new[] { "Target:1500", "Target:1500", "Me", "2", "800" }, t.Select(x => x.text));
 	}
 
 	[Fact]
@@ -323,12 +325,25 @@ public class FacebookTests
 		gift.SendMessage("OnClick");
 		Assert.True(Has("dialog/apprequests?to=7&", "sendBFishGift" + done + "11001"));
 
-		Host.Serve();
-		Host.Click(askButton);
-		Assert.True(mask.activeSelf);
-		Assert.True(Host.Until(() => !mask.activeSelf && Log().Contains("dialog")));
-		Engine.Step(20);
-		Assert.DoesNotContain("BFishGift", Log());
+		TextWriter console = Console.Out;
+		StringWriter printed = new StringWriter();
+		Console.SetOut(printed);
+		foreach (string cancel in new[] { "fbconnect://success", null })
+		{
+			Host.Serve(cancel == null ? new string[0] : new[] { "dialog_apprequests", cancel });
+			Host.Click(askButton);
+			Assert.True(mask.activeSelf);
+			Assert.True(Host.Until(() => !mask.activeSelf && Log().Contains("dialog")));
+			Engine.Step(20);
+			Assert.DoesNotContain("BFishGift", Log());
+		}
+		Console.SetOut(console);
+		Assert.DoesNotContain("Exception", printed.ToString());
+	}
+
+	static string Rank(string id, string score, string position, string name)
+	{
+		return "{\"FB_UID\":\"" + id + "\",\"SCORE\":\"" + score + "\",\"STARS\":\"3\",\"UID\":\"9\",\"POSITION\":\"" + position + "\",\"NAME\":\"" + name + "\",\"PICTURE\":\"p\"}";
 	}
 
 	static string Req(string id, string data, string from, string name)

@@ -80,7 +80,14 @@ public class LevelEndTests
 		GameObject[] icons = Host.Find<LifeUI>("LifeUI").lifes;
 		Assert.Equal(2, Lit(icons));
 		Scenes.Clip(paddle, "fail");
-		Launch().transform.position = new Vector3(0f, -20f, 0f);
+		Combo.instance = null;
+		Ball ball = Launch();
+		foreach (string hit in new[] { "Bubble 1", "Bubble 3" })
+		{
+			ball.transform.position = GameObject.Find(hit).transform.position;
+			Engine.Step();
+		}
+		ball.transform.position = new Vector3(0f, -20f, 0f);
 		Engine.Step(3);
 		Assert.Equal(2, Life.instance.life);
 		Assert.Equal(1, Lit(icons));
@@ -381,16 +388,19 @@ public class LevelEndTests
 		Open();
 		HideScene hide = Add<HideScene>("Camera", h => h.gameObject.AddComponent<Rigidbody>().useGravity = false);
 		MovingPlate plate = Add<MovingPlate>("Plate", m => { m.gameObject.AddComponent<Rigidbody>().isKinematic = true; m.direction = Vector3.right; m.distance = 5f; });
-		Engine.Step();
+		Engine.Step(120);
 		Engine.ClickGUI(new Vector2(150f, 150f));
 		Engine.Step();
 		Assert.Equal(S.HideScene, GameManager.gameState);
 		Vector3 at = plate.transform.position;
 		Engine.Step(30);
 		Assert.Equal(at, plate.transform.position);
-		Assert.True(hide.rigidbody.velocity.x > 0.4f);
+		Engine.ClickGUI(new Vector2(150f, 150f));
+		Engine.Step(30);
+		Assert.InRange(hide.rigidbody.velocity.x, 0.95f, 1.05f);
 		hide.SendMessage("Back");
 		Engine.Step(30);
+		Assert.InRange(hide.rigidbody.velocity.x, 0.95f, 1.05f);
 		Assert.Equal(S.Start, GameManager.gameState);
 		Assert.True(plate.transform.position.x > 0.4f);
 

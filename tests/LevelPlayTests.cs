@@ -302,6 +302,9 @@ public class LevelPlayTests
 		Assert.Equal(0, BubbleController.instance.bubbleCount);
 		Assert.Equal(4, GameObject.FindGameObjectsWithTag("Bubble").Length);
 		Assert.True(bubble.transform.position.y > -3f);
+		bubble.SendMessage("Disappear", 0.1f);
+		Engine.Step(8);
+		Assert.Equal(new[] { 1, 0 }, new[] { BubbleController.instance.fishCount, BubbleController.instance.bubbleCount });
 		Assert.True(Host.Until(() => GameObject.Find("Monster(Clone)") != null));
 		Monster monster = GameObject.Find("Monster(Clone)").GetComponent<Monster>();
 		Assert.Equal(3, monster.life);

@@ -257,7 +257,7 @@ public class SettingsAndHelpersTests
 		b.SendMessage("OnPress", true);
 		b.SendMessage("OnPress", false);
 		b.SendMessage("OnClick");
-		Assert.Equal(2, downs);
+		Assert.Equal(1, downs);
 		Assert.Equal("Help2", help.CurrentSprite.name);
 	}
 }

@@ -1,6 +1,8 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Linq;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -187,6 +189,22 @@ public class StageSelectTests
 		Host.Click(ok);
 		Assert.True(Host.Until(() => oxygen.oxygen.text == "10"));
 		Assert.Contains("FB_ID=me Item_ID=61001", Host.Sent("BuyItemByPoint2"));
+
+		// A first start on a phone in Arabic fills the bottles; one used at the maximum waits a whole refill.
+		PlayerPrefs.DeleteAll();
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("ar-SA");
+		Application.LoadLevel("Stage 1");
+		Engine.Step();
+		CultureInfo.CurrentCulture = culture;
+		Assert.Equal("6 MAX", OxygenController.instance.oxygen.text + " " + OxygenController.instance.time.text);
+		PlayerPrefs.SetString("NextOxygen", DateTime.Now.AddSeconds(-599).ToString());
+		Application.LoadLevel("Stage 1");
+		Engine.Step();
+		Thread.Sleep(1500);
+		OxygenController.instance.ConsumeOxygen();
+		Engine.Step();
+		Assert.Equal("5", OxygenController.instance.oxygen.text);
 	}
 
 	[Fact]

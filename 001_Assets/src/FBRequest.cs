@@ -178,7 +178,7 @@ public class FBRequest : MonoBehaviour
 	
 	void DestroyFinishRequest(string requestIDs)
 	{
-		if(requestIDs.Contains(requestID))
+		if(System.Array.IndexOf(requestIDs.Split(','), requestID) >= 0)
 		{
 			if(requestType == "1")
 			{

@@ -30,7 +30,7 @@ public class LevelTargetScore : MonoBehaviour
 		
 		WWWForm form = new WWWForm();
 		form.AddField("level",level.Split(new char[]{' '})[1]);
-		form.AddField("fb_uid","100000000000001");
+		form.AddField("fb_uid",FBController.fbID);
 		
 		
 		
@@ -83,8 +83,8 @@ public class LevelTargetScore : MonoBehaviour
 	{
 
 		WWWForm form = new WWWForm();
-		form.AddField("fb_uid","100000000000001");
-		form.AddField("level","1-1");
+		form.AddField("fb_uid",FBController.fbID);
+		form.AddField("level",level.Split(new char[]{' '})[1]);
 		
 		WWW url = new WWW("http://game-server.example/game/readBFishHiFiveScore",form);
 		
@@ -114,11 +114,11 @@ public class LevelTargetScore : MonoBehaviour
 				
 			}
 			
-			ttmRootDBFName.text = dicAll["100000000000002"][4];
+			ttmRootDBFName.text = dicAll[FBController.fbID][4];
 			ttmRootDBFName.Commit();
-			ttmRootDBFRank.text = dicAll["100000000000002"][3];
+			ttmRootDBFRank.text = dicAll[FBController.fbID][3];
 			ttmRootDBFRank.Commit();
-			ttmRootDBFScore.text = dicAll["100000000000002"][0];
+			ttmRootDBFScore.text = dicAll[FBController.fbID][0];
 			ttmRootDBFScore.Commit();
 
 		}
@@ -132,7 +132,7 @@ public class LevelTargetScore : MonoBehaviour
 	{
 		Dictionary<string,List<string>> dicAllMessage = new Dictionary<string, List<string>>();
 		WWWForm form = new WWWForm();
-		form.AddField("receiver_fb_uid","100000000000001");
+		form.AddField("receiver_fb_uid",fb_uid);
 		
 		WWW urlReadGiftList = new WWW("http://game-server.example/game/readBFishGiftList",form);
 		
@@ -203,15 +203,15 @@ public class LevelTargetScore : MonoBehaviour
 		WWWForm form = new WWWForm();
 		if(receiver_fb_uid != null)
 		{
-			form.AddField("receiver_fb_uid","100000000000001");
+			form.AddField("receiver_fb_uid",receiver_fb_uid);
 		}
 		if(sender_fb_uid != null)
 		{
-			form.AddField("sender_fb_uid","100000000000002");
+			form.AddField("sender_fb_uid",sender_fb_uid);
 		}
 		if(gift_no != null)
 		{
-			form.AddField("gift_no","11001");
+			form.AddField("gift_no",gift_no);
 		}
 		
 		

@@ -5,7 +5,7 @@ public class HideScene : MonoBehaviour {
 	Vector3	position = new Vector3(94109.21f, 7271.963f, -10);
 
 	void OnGUI() {
-		if (GUI.Button(new Rect(100, 100, 100, 100), "Go!!!")) {
+		if (GUI.Button(new Rect(100, 100, 100, 100), "Go!!!") && GameManager.gameState != BubbleFishDefinition.eGameState.HideScene) {
 			StartCoroutine(ChangeHide());
 			iTween.Pause();
 			GameManager.gameState = BubbleFishDefinition.eGameState.HideScene;
@@ -25,9 +25,9 @@ public class HideScene : MonoBehaviour {
 	}
 
 	IEnumerator Run() {
-		float timeNow = 0;
+		float timeNow = Time.realtimeSinceStartup;
 
-		while(true) {
+		while(GameManager.gameState == BubbleFishDefinition.eGameState.HideScene) {
 			float deltaTime = Time.realtimeSinceStartup - timeNow;
 			timeNow = Time.realtimeSinceStartup;
 			Debug.Log(timeNow);

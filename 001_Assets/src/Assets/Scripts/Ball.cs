@@ -197,7 +197,8 @@ public class Ball : MonoBehaviour {
 				fail = true;
 				if(onCombo){
 					onCombo = false;
-					Combo.instance.OnCombo(0);
+					if(Combo.instance != null)
+						Combo.instance.OnCombo(0);
 				}
 				Life.instance.Fail(this);
 				Destroy(gameObject);
@@ -232,6 +233,7 @@ public class Ball : MonoBehaviour {
 		maxSpeed *= 2f;
 		addSpeedPerCollision *= 2f;
 		addSpeedPerDiamond *= 2f;
+		speed *= 2f;
 	}
 	
 	private void OnBecameInvisible()
@@ -242,7 +244,8 @@ public class Ball : MonoBehaviour {
 		if(onCombo)
 		{
 			onCombo = false;
-			Combo.instance.OnCombo(0);
+			if(Combo.instance != null)
+				Combo.instance.OnCombo(0);
 		}
 		
 		Life.instance.Fail(this);

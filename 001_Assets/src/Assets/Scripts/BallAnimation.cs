@@ -41,7 +41,7 @@ public class BallAnimation : MonoBehaviour {
 	void SeaUrchin()
 	{
 		animated.Play("seaurchin_ball");
-		clipId = animated.GetClipIdByName("seaurchinball");
+		clipId = animated.GetClipIdByName("seaurchin_ball");
 	}
 	void Starfish()
 	{

@@ -325,7 +325,10 @@ public class Bubble : MonoBehaviour {
 	
 	private IEnumerator Disappear(float disappearTime){
 		yield return new WaitForSeconds(disappearTime);
-		BubbleController.instance.DestroyBubble();
+		if(fishType !=  BubbleFishDefinition.eFishType.None)
+			BubbleController.instance.DestroyFishBubble();
+		else
+			BubbleController.instance.DestroyBubble();
 		Destroy(gameObject);
 	}
 }

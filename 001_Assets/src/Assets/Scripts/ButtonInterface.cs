@@ -14,7 +14,10 @@ public class ButtonInterface : MonoBehaviour
     }
 	void OnPress(bool isDown)
 	{
-		button.Press(new tk2dUITouch());
+		if(isDown)
+			button.Press(new tk2dUITouch());
+		else
+			button.Release();
 	}
 	void OnSelect(bool selected)
 	{

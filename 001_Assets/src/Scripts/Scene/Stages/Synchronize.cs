@@ -70,7 +70,7 @@ public class Synchronize : MonoBehaviour
                                 strLevel = Convert.ToString(i) + "-" + Convert.ToString(j);
                                 if (dicAll.ContainsKey(strLevel))
                                 {
-                                    if (PlayerPrefs.GetInt("Level " + strLevel + " Score", 0) > Convert.ToInt16(dicAll[strLevel][0]))
+                                    if (PlayerPrefs.GetInt("Level " + strLevel + " Score", 0) > Convert.ToInt32(dicAll[strLevel][0]))
                                     {
                                         WWWForm setForm = new WWWForm();
                                         setForm.AddField("fb_uid", fbid);
@@ -86,7 +86,7 @@ public class Synchronize : MonoBehaviour
                                     }
                                     else
                                     {
-                                        PlayerPrefs.SetInt("Level " + strLevel + " Score", Convert.ToInt16(dicAll[strLevel][0]));
+                                        PlayerPrefs.SetInt("Level " + strLevel + " Score", Convert.ToInt32(dicAll[strLevel][0]));
                                         if (Convert.ToInt16(dicAll[strLevel][1]) > PlayerPrefs.GetInt("Level " + strLevel + " Star", 0))
                                         {
                                             PlayerPrefs.SetInt("Level " + strLevel + " Star", Convert.ToInt16(dicAll[strLevel][1]));
@@ -107,7 +107,7 @@ public class Synchronize : MonoBehaviour
                     }
                     else if (dicAll.ContainsKey(level.Split(' ')[1]))
                     {
-                        if (PlayerPrefs.GetInt("Level " + level.Split(' ')[1] + " Score", 0) > Convert.ToInt16(dicAll[level.Split(' ')[1]][0]))
+                        if (PlayerPrefs.GetInt("Level " + level.Split(' ')[1] + " Score", 0) > Convert.ToInt32(dicAll[level.Split(' ')[1]][0]))
                         {
                             WWWForm setForm = new WWWForm();
                             setForm.AddField("fb_uid", fbid);
@@ -126,7 +126,7 @@ public class Synchronize : MonoBehaviour
                         }
                         else
                         {
-                            PlayerPrefs.SetInt("Level " + level.Split(' ')[1] + " Score", Convert.ToInt16(dicAll[level.Split(' ')[1]][0]));
+                            PlayerPrefs.SetInt("Level " + level.Split(' ')[1] + " Score", Convert.ToInt32(dicAll[level.Split(' ')[1]][0]));
                             if (Convert.ToInt16(dicAll[level.Split(' ')[1]][1]) > PlayerPrefs.GetInt("Level " + level.Split(' ')[1] + " Star", 0))
                             {
                                 PlayerPrefs.SetInt("Level " + level.Split(' ')[1] + " Star", Convert.ToInt16(dicAll[level.Split(' ')[1]][1]));

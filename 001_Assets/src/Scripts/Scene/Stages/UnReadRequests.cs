@@ -114,7 +114,7 @@ public class UnReadRequests : MonoBehaviour {
 
     IEnumerator DestroyFinishRequest(string requestIDs)
     {
-        requestList.RemoveAll(r => requestIDs.Contains(((Dictionary<string, object>)r.Value)["id"].ToString()));
+        requestList.RemoveAll(r => Array.IndexOf(requestIDs.Split(','), ((Dictionary<string, object>)r.Value)["id"].ToString()) >= 0);
         yield return null;
         requestTable.repositionNow = true;
         yield return null;

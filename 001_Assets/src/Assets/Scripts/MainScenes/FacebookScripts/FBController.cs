@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using Prime31;
 
 public class FBController : MonoBehaviour {
-	string loginFB_URL = "http://gameserver.example/game/connectFb";
+	string loginFB_URL = "https://gameserver.example/game/connectFb";
 
 	System.Action<bool> loginCompletionHandler;
 

@@ -45,6 +45,8 @@ public class FBDialog : MonoBehaviour
 		//get reference string
 		int index = url.IndexOf("request=");
 		int indexTo = url.IndexOf("to");
+		if(indexTo == -1)
+			return;
 		//save request ids into a string array
 		string[] requestIDs = url.Substring(indexTo, url.IndexOf("request=", indexTo) == -1 ? url.Length - indexTo : index - indexTo).TrimEnd('&').Split('&');
 

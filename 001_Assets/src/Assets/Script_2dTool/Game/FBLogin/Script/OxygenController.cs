@@ -21,7 +21,7 @@ public class OxygenController : MonoBehaviour {
 	float recoverTime = 10f;
 	int oxygenMax = 6;
 	void Start() {
-		lastTime = PlayerPrefs.GetString("NextOxygen", "29 July 2013 2:00:00 PM");
+		lastTime = PlayerPrefs.GetString("NextOxygen", new DateTime(2013, 7, 29, 14, 0, 0).ToString());
 		recoverTime = PlayerPrefs.GetInt(FBController.fbID + "OxygenSupplement", 0) == 1 ? 6f : 10f;
 		timeSpan = DateTime.Now - Convert.ToDateTime(lastTime);
 		oxygenMax = PlayerPrefs.GetInt(FBController.fbID + "OxygenBottleMax", 0) == 1 ? 10 : 6;
@@ -86,7 +86,8 @@ public class OxygenController : MonoBehaviour {
 	
 	public void ConsumeOxygen() {
 		if(oxygenNum == oxygenMax) {
-			PlayerPrefs.SetString("NextOxygen", DateTime.Now.ToString());
+			lastTime = DateTime.Now.ToString();
+			PlayerPrefs.SetString("NextOxygen", lastTime);
 		}
 		oxygenNum = Mathf.Clamp(PlayerPrefs.GetInt("Oxygen", 5)-1, 0, oxygenMax);
 		PlayerPrefs.SetInt("Oxygen", oxygenNum);

@@ -36,6 +36,7 @@ public class MoveBox : MonoBehaviour {
 				else if(contact.normal.y > 0.5f) {
 					controller.Move(new Vector3(0, controller.bounds.size.y * y, 0));
 				}
+				break;
 			}
 			yield return null;
 		}
