@@ -132,13 +132,13 @@ public class FBRequest : MonoBehaviour
 		{
 			background.color = new Color(251f/255f,237f/255f,105f/255f);
 			GetComponent<UIButton>().pressed = new Color(251f/255f,232f/255f,52f/255f);
-			(AcceptRequest.instance as AcceptRequest).SetTakeGift(item,requestID,senderID);
+			AcceptRequest.instance.SetTakeGift(item,requestID,senderID);
 		}
 		else if( requestType == "2")
 		{
 			background.color = Color.white;
 			GetComponent<UIButton>().pressed = new Color(251f/255f,112f/255f,226f/255f);
-			(AcceptRequest.instance as AcceptRequest).SetAcceptRequest(item,requestID,senderID);
+			AcceptRequest.instance.SetAcceptRequest(item,requestID,senderID);
 		}
 		
 		FBPicture.instance.GetPlayerPicture(senderID,LoadPictureCompleted);
@@ -155,22 +155,22 @@ public class FBRequest : MonoBehaviour
 		{
 			if(requestType == "1")
 			{
-				(AcceptRequest.instance as AcceptRequest).SetTakeGift(item,requestID,senderID);
+				AcceptRequest.instance.SetTakeGift(item,requestID,senderID);
 			}
 			else if( requestType == "2")
 			{
-				(AcceptRequest.instance as AcceptRequest).SetAcceptRequest(item,requestID,senderID);
+				AcceptRequest.instance.SetAcceptRequest(item,requestID,senderID);
 			}
 		}
 		else
 		{
 			if(requestType == "1")
 			{
-				(AcceptRequest.instance as AcceptRequest).RemoveTakeGift(item,requestID);
+				AcceptRequest.instance.RemoveTakeGift(item,requestID);
 			}
 			else if( requestType == "2")
 			{
-				(AcceptRequest.instance as AcceptRequest).RemoveAcceptRequest(item,requestID);
+				AcceptRequest.instance.RemoveAcceptRequest(item,requestID);
 			}
 		}
 		
@@ -182,11 +182,11 @@ public class FBRequest : MonoBehaviour
 		{
 			if(requestType == "1")
 			{
-				(AcceptRequest.instance as AcceptRequest).RemoveTakeGift(item,requestID);
+				AcceptRequest.instance.RemoveTakeGift(item,requestID);
 			}
 			else if( requestType == "2")
 			{
-				(AcceptRequest.instance as AcceptRequest).RemoveAcceptRequest(item,requestID);
+				AcceptRequest.instance.RemoveAcceptRequest(item,requestID);
 			}
 			Destroy(gameObject);
 		}

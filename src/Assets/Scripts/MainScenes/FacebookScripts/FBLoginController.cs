@@ -31,7 +31,7 @@ public class FBLoginController : MonoBehaviour
 		}
 		else
 		{
-			if((bool)likeButton)
+			if(likeButton)
 				likeButton.SetActive(false);
 			if(loginButtons != null && loginButtons.Length > 0)
 			{
@@ -57,7 +57,7 @@ public class FBLoginController : MonoBehaviour
 	{
 		if(like)
 		{
-			if((bool)likeButton)
+			if(likeButton)
 				likeButton.SetActive(false);
 		}
 		else
@@ -65,7 +65,7 @@ public class FBLoginController : MonoBehaviour
 			bool hasGet = PlayerPrefs.GetInt("FBLike", 0) == 1;//if had get reward -> no like button
 			if(!hasGet)
 			{
-				if((bool)likeButton)
+				if(likeButton)
 					likeButton.SetActive (!hasGet);
 			}
 		}
@@ -82,7 +82,7 @@ public class FBLoginController : MonoBehaviour
 		{
 			FacebookAndroid.logout();
 
-			if((bool)likeButton)
+			if(likeButton)
 				likeButton.SetActive(false);
 			
 			if(loginButtons != null && loginButtons.Length > 0)
@@ -145,7 +145,7 @@ public class FBLoginController : MonoBehaviour
 		else
 		{
 			connectFail.SendMessage("PlayAll", SendMessageOptions.DontRequireReceiver);
-			if((bool)likeButton)
+			if(likeButton)
 				likeButton.SetActive(false);
 			if(loginButtons != null && loginButtons.Length > 0)
 			{

@@ -27,7 +27,7 @@ public class OxygenController : MonoBehaviour {
 		oxygenMax = PlayerPrefs.GetInt(FBController.fbID + "OxygenBottleMax", 0) == 1 ? 10 : 6;
 		oxygenNum = Mathf.Clamp((int)(timeSpan.TotalMinutes / recoverTime) + PlayerPrefs.GetInt("Oxygen", 5), 0, oxygenMax);
 		PlayerPrefs.SetInt("Oxygen", oxygenNum);
-		lastTime = DateTime.Now.AddMinutes(-(int)(timeSpan.TotalMinutes%recoverTime)).AddSeconds(-(int)timeSpan.Seconds).ToString();
+		lastTime = DateTime.Now.AddMinutes(-(int)(timeSpan.TotalMinutes%recoverTime)).AddSeconds(-timeSpan.Seconds).ToString();
 		PlayerPrefs.SetString("NextOxygen", lastTime);
 		oxygen.text = oxygenNum.ToString();
 		oxygen.Commit();
@@ -53,7 +53,7 @@ public class OxygenController : MonoBehaviour {
 			timeSpan = DateTime.Now - Convert.ToDateTime(lastTime);
 			oxygenNum = Mathf.Clamp((int)(timeSpan.TotalMinutes / recoverTime) + PlayerPrefs.GetInt("Oxygen", 5), 0, oxygenMax);
 			PlayerPrefs.SetInt("Oxygen", oxygenNum);
-			lastTime = DateTime.Now.AddMinutes(-(int)(timeSpan.TotalMinutes%recoverTime)).AddSeconds(-(int)timeSpan.Seconds).ToString();
+			lastTime = DateTime.Now.AddMinutes(-(int)(timeSpan.TotalMinutes%recoverTime)).AddSeconds(-timeSpan.Seconds).ToString();
 			PlayerPrefs.SetString("NextOxygen", lastTime);
 			oxygen.text = oxygenNum.ToString();
 			oxygen.Commit();
