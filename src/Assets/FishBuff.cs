@@ -2,7 +2,7 @@ using UnityEngine;
 using System.Collections;
 
 public class FishBuff : MonoBehaviour {
-	Vector3 direction1, direction2, jumpRight, jumpLeft;
+	Vector3 fallDirection, slideDirection, jumpRight, jumpLeft;
 	public BubbleFishDefinition.eFishType type;
 	tk2dSpriteAnimator animated;
 	int clipId;
@@ -90,9 +90,9 @@ public class FishBuff : MonoBehaviour {
 
 		jumpRight = Vector3.up + Vector3.right;
 		jumpLeft = Vector3.up + Vector3.left;
-		direction1 = Vector3.down;
-		direction2 = Vector3.left;
-		rigid.velocity = direction1;
+		fallDirection = Vector3.down;
+		slideDirection = Vector3.left;
+		rigid.velocity = fallDirection;
 
 		float distance = 0.45f;
 		float fallTime = 0;
@@ -114,27 +114,27 @@ public class FishBuff : MonoBehaviour {
 					yield return null;
 					continue;
 				}
-				if (direction1 != Vector3.zero) {
-					direction1 = Vector3.zero;
+				if (fallDirection != Vector3.zero) {
+					fallDirection = Vector3.zero;
 					fallTime = 0;
-					rigid.velocity = direction2;
+					rigid.velocity = slideDirection;
 				}
-				if (rigid.SweepTest(direction2, out hit, distance)) {
+				if (rigid.SweepTest(slideDirection, out hit, distance)) {
 					if (hit.collider.isTrigger) {
 						yield return null;
 						continue;
 					}
-					if (Physics.Raycast(transform.position, direction2, 10.0f)) {
-						direction2 = direction2 == Vector3.left ? Vector3.right : Vector3.left;
-						rigid.velocity = direction2 * 3.0f;
+					if (Physics.Raycast(transform.position, slideDirection, 10.0f)) {
+						slideDirection = slideDirection == Vector3.left ? Vector3.right : Vector3.left;
+						rigid.velocity = slideDirection * 3.0f;
 						fallTime = 0;
 					}
 				}
 			}
 			else {
-				direction1 = Vector3.down;
-				direction1.y = Mathf.Lerp(-10, -2, fallTime);
-				rigid.velocity = direction1;
+				fallDirection = Vector3.down;
+				fallDirection.y = Mathf.Lerp(-10, -2, fallTime);
+				rigid.velocity = fallDirection;
 			}
 			fallTime += Time.deltaTime * 0.1f;
 			yield return null;
@@ -144,14 +144,14 @@ public class FishBuff : MonoBehaviour {
 	bool CanGoLeft() {
 		// if left side hit something
 		if (Physics.Linecast(transform.position + leftDownPoint, transform.position + leftDownPoint - rightPoint, layerMask)) {
-			direction2 = Vector3.right;
+			slideDirection = Vector3.right;
 			return false;
 		}
 		else if (Physics.Linecast(transform.position + leftUpPoint, transform.position + leftUpPoint - rightPoint, layerMask)) {
-			direction2 = Vector3.right;
+			slideDirection = Vector3.right;
 			return false;
 		}
-		else if (direction2 != Vector3.right) {
+		else if (slideDirection != Vector3.right) {
 			return true;
 		}
 		return false;
@@ -160,14 +160,14 @@ public class FishBuff : MonoBehaviour {
 	bool CanGoRight() {
 		// if right side hit something
 		if (Physics.Linecast(transform.position + rightDownPoint, transform.position + rightDownPoint + rightPoint, layerMask)) {
-			direction2 = Vector3.left;
+			slideDirection = Vector3.left;
 			return false;
 		}
 		else if (Physics.Linecast(transform.position + rightUpPoint, transform.position + rightUpPoint + rightPoint, layerMask)) {
-			direction2 = Vector3.left;
+			slideDirection = Vector3.left;
 			return false;
 		}
-		else if (direction2 != Vector3.left) {
+		else if (slideDirection != Vector3.left) {
 			return true;
 		}
 		return false;
@@ -218,9 +218,9 @@ public class FishBuff : MonoBehaviour {
 			Destroy(gameObject);
 		} else if (transform.InverseTransformPoint(other.contacts[0].point).y < 0) {
 			if (transform.InverseTransformPoint(other.transform.position).x < 0) {
-				rigid.AddForce(direction1 * 50);
+				rigid.AddForce(fallDirection * 50);
 			} else {
-				rigid.AddForce(direction2 * 50);
+				rigid.AddForce(slideDirection * 50);
 			}
 		}
 	}

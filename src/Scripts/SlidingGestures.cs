@@ -84,12 +84,12 @@ public class SlidingGestures : MonoBehaviour
 	/* 處理 滑鼠 事件。 */
 	void ProcessMouse ()
 	{
-		bool input = (Time.timeScale < 0.9f);
+		bool updateCurrent = (Time.timeScale < 0.9f);
 
-		if (!input) {
+		if (!updateCurrent) {
 			for (int i = 0; i < 3; ++i) {
 				if (Input.GetMouseButton (i) || Input.GetMouseButtonUp (i)) {
-					input = true;
+					updateCurrent = true;
 					break;
 				}
 			}
@@ -101,7 +101,7 @@ public class SlidingGestures : MonoBehaviour
 		lastTouchPosition = mMouse [0].pos;
 
 		// We can't rely on OnHover as it may be level-dependent
-		if (input) {
+		if (updateCurrent) {
 			GameObject hover = genericEventHandler;
 			mMouse [0].current = hover;
 		}
@@ -205,11 +205,11 @@ public class SlidingGestures : MonoBehaviour
 
 				// If we're dragging the finger, send out drag notifications
 				if (currentTouch.dragStarted) {
-					bool wasClick = currentTouch.clickNotification == ClickNotification.None;
+					bool clickDisabled = currentTouch.clickNotification == ClickNotification.None;
 
 					Notify (currentTouch.pressed, "OnDrag", currentTouch.delta);
 
-					if (wasClick) {
+					if (clickDisabled) {
 						currentTouch.clickNotification = ClickNotification.None;
 					} else if (currentTouch.clickNotification == ClickNotification.BasedOnDelta && click < delta) {
 						currentTouch.clickNotification = ClickNotification.None;

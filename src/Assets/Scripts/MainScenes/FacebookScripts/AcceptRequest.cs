@@ -217,8 +217,8 @@ public class AcceptRequest : MonoBehaviour
 			requestTable.BroadcastMessage("DestroyFinishRequest", acceptRequestIDs, SendMessageOptions.DontRequireReceiver);
 
 			List<FacebookBatchRequest> batchList = new List<FacebookBatchRequest>();
-			foreach(string receiver in acceptRequestIDs.Split(','))
-				batchList.Add(new FacebookBatchRequest(receiver, "DELETE"));
+			foreach(string requestID in acceptRequestIDs.Split(','))
+				batchList.Add(new FacebookBatchRequest(requestID, "DELETE"));
 
 			Facebook.instance.graphRequestBatch(batchList, null);
 		}

@@ -47,11 +47,11 @@ public class FBDialog : MonoBehaviour
 		int indexTo = url.IndexOf("to");
 		if(indexTo == -1)
 			return;
-		//save request ids into a string array
-		string[] requestIDs = url.Substring(indexTo, url.IndexOf("request=", indexTo) == -1 ? url.Length - indexTo : index - indexTo).TrimEnd('&').Split('&');
+		//save receiver params into a string array
+		string[] receiverParams = url.Substring(indexTo, url.IndexOf("request=", indexTo) == -1 ? url.Length - indexTo : index - indexTo).TrimEnd('&').Split('&');
 
 		string to = string.Empty;
-		foreach(string receiver in requestIDs)
+		foreach(string receiver in receiverParams)
 			to += receiver.Split('=')[1] + ",";
 		to = to.TrimEnd(',');
 

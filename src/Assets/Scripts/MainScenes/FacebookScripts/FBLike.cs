@@ -6,9 +6,9 @@ public class FBLike : MonoBehaviour
 {
 	public GameObject successAnimation;
 
-	void CompletionHandler(string message, object obj)
+	void CompletionHandler(string error, object obj)
 	{
-		if(message == null)
+		if(error == null)
 		{
 			if(!System.String.IsNullOrEmpty(FBController.fbID))
 			{

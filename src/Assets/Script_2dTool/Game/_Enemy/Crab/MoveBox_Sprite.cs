@@ -2,23 +2,23 @@ using UnityEngine;
 using System.Collections;
 
 public class MoveBox_Sprite : MonoBehaviour {
-	tk2dSpriteAnimator tkadAnimator;
+	tk2dSpriteAnimator tk2dAnimator;
 	
 	void Start() {
-		tkadAnimator=GetComponent<tk2dSpriteAnimator>();
-		tkadAnimator.AnimationCompleted = AnimationCompleteDelegate;
+		tk2dAnimator=GetComponent<tk2dSpriteAnimator>();
+		tk2dAnimator.AnimationCompleted = AnimationCompleteDelegate;
 	}
 	
 	public void Standby() {
-		tkadAnimator.Play("StandBy");
+		tk2dAnimator.Play("StandBy");
 	}
 	
 	public IEnumerator Collided() {
-		tkadAnimator.Play("Collided");
+		tk2dAnimator.Play("Collided");
 		yield return null;
 	}
 	
 	void AnimationCompleteDelegate (tk2dSpriteAnimator sprite, tk2dSpriteAnimationClip animClip) {
-		tkadAnimator.Play("StandBy");
+		tk2dAnimator.Play("StandBy");
 	}
 }
