@@ -102,8 +102,7 @@ public class SlidingGestures : MonoBehaviour
 
 		// We can't rely on OnHover as it may be level-dependent
 		if (updateCurrent) {
-			GameObject hover = genericEventHandler;
-			mMouse [0].current = hover;
+			mMouse [0].current = genericEventHandler;
 		}
 
 		// Copy the event data from side 0 to other sides

@@ -29,8 +29,6 @@ public class PrefabManager : MonoBehaviour {
 			instance = this;
 	}
 	
-	static Dictionary<string, int> ep;
-	
 	public GameObject GetPrefab(string name) {
 		switch(name) {
 		case "Crab":

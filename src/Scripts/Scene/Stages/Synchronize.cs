@@ -11,7 +11,6 @@ public class Synchronize : MonoBehaviour
 
     public static GameObject instance = null;
 
-    private static Dictionary<string, int> ev;
     public static void SetScore(string level, int star, int score)
     {
         WWWForm form = new WWWForm();
