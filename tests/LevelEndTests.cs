@@ -1,4 +1,4 @@
-// Level scene jobs 9-15: losing, winning, BubbleFail, pause/quit/retry, paddle control, items in a game, HideScene and HundredTap.
+// Level scene: losing, winning, BubbleFail, pause/quit/retry, paddle control, items in a game, HideScene and HundredTap.
 using System;
 using System.IO;
 using UnityEngine;

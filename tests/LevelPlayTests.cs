@@ -1,4 +1,4 @@
-// Level scene jobs 1-8: launch, bubbles and score, combo, fish and buffs, monsters, pipes, worm holes, furniture.
+// Level scene: launch, bubbles and score, combo, fish and buffs, monsters, pipes, worm holes, furniture.
 using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
